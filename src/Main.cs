@@ -32,10 +32,10 @@ namespace SupportToolForm {
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
 			string argsPath = "" ;
-			// Arguments are concatenated with no separator, which re-joins a path that was split
+			// Arguments are joined with a space, which re-joins a path that was split
 			// at spaces because it was not quoted.
 			foreach (string arg in args) {
-				argsPath += arg ;
+				argsPath += ( argsPath.Length == 0 ? "" : " " ) + arg ;
 			}
 			Application.Run(new MDIParent(argsPath));
 		}
@@ -70,9 +70,7 @@ namespace SupportToolForm {
 				using ( StreamReader sr = new StreamReader( fileName ) ) {
 					string xmlDoc = sr.ReadToEnd() ;
 					if ( string.IsNullOrEmpty( xmlDoc ) ) {
-						// The message is passed as the parameter name, so the dialog text also
-						// includes the parameter-name wording the framework appends.
-						throw new ArgumentNullException( "データが存在しません。 \n対象ファイルの取り込みに失敗しました。\n" + fileName ) ;	
+						throw new ArgumentNullException( null, "データが存在しません。 \n対象ファイルの取り込みに失敗しました。\n" + fileName ) ;	
 					}
 					xml.LoadXml( xmlDoc );
 				}
@@ -210,8 +208,7 @@ namespace SupportToolForm {
 			XmlElement rootElement = xmlDoc.DocumentElement ;
 
 			// A definition value may join several tags with '&', e.g. "LastName&FirstName" yields
-			// "Yamada Taro"; tags not found are skipped, and if the first is missing the result
-			// may begin with a space.
+			// "Yamada Taro"; tags not found are skipped, and the space stands only between found values.
 			string[] nodeList = tagName.Split('&');
 
 			for ( int i = 0 ; i < nodeList.Length; i++) {
@@ -219,7 +216,7 @@ namespace SupportToolForm {
 				XmlNodeList valueNode = rootElement.GetElementsByTagName(nodeList[i]);
 				
 				if ( valueNode.Count > 0 ) {
-					if ( i == 0 ) {
+					if ( result.Length == 0 ) {
 						result = valueNode.Item(0).InnerText ;
 					}
 					else {
