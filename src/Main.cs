@@ -152,9 +152,9 @@ namespace SupportToolForm {
 			// 定義対象のセル番地を捜してExcelのセルにXML値を格納
 			while( sheet.Cells[0, cellCount].Text.Trim( ' ', '　' ).Length != 0 ) {
 				try {
-					// Values go in as Formula, so text beginning with "=" is evaluated by the
-					// spreadsheet rather than stored literally.
-					sheet.Cells[rowCount, cellCount].Formula = define[sheet.Cells[0, cellCount].Text].XmlVar ;
+					// Values are set as Value, so each is stored as text, leading zeros and a
+					// leading "=" included.
+					sheet.Cells[rowCount, cellCount].Value = define[sheet.Cells[0, cellCount].Text].XmlVar ;
 				}
 				catch ( KeyNotFoundException ) { }
 				cellCount ++ ;
@@ -270,9 +270,9 @@ namespace SupportToolForm {
 				row ++ ;
 
 				// Definition rows follow the loan-type row and keep column A empty; the next
-				// non-empty cell in column A (the next loan type) ends the block. Column B is the
-				// header key and column C the XML tag spec.
-				while( sheet.Cells[row,0].Text.Trim( ' ', '　' ).Length == 0) {
+				// non-empty cell in column A (the next loan type), or an empty column B, ends the
+				// block. Column B is the header key and column C the XML tag spec.
+				while( sheet.Cells[row,0].Text.Trim( ' ', '　' ).Length == 0 && sheet.Cells[row,1].Text.Trim( ' ', '　' ).Length != 0 ) {
 
 					// 定義要素を作成
 					VarEntity entity = new VarEntity() ;

@@ -26,7 +26,7 @@ namespace SpreadsheetGear {
 	public interface IRange {
 		IRange this[int row, int column] { get; }
 		string Text { get; }
-		string Formula { set; }
+		object Value { set; }
 		void Select();
 	}
 
@@ -117,21 +117,12 @@ namespace SpreadsheetGear {
 			}
 		}
 
-		// As a user types it: "" empties the cell, "=" starts a formula, a number stays a number.
-		public string Formula {
+		// Stores the value as it is: a string stays text.
+		public object Value {
 			set {
 				IRow row = _sheet.Sheet.GetRow( _row ) ?? _sheet.Sheet.CreateRow( _row ) ;
 				ICell cell = row.GetCell( _column ) ?? row.CreateCell( _column ) ;
-				double number ;
-				if ( string.IsNullOrEmpty( value ) ) {
-					cell.SetCellType( CellType.Blank ) ;
-				} else if ( value.StartsWith( "=" ) ) {
-					cell.SetCellFormula( value.Substring( 1 ) ) ;
-				} else if ( double.TryParse( value, NumberStyles.Float, _sheet.Workbook.Culture, out number ) ) {
-					cell.SetCellValue( number ) ;
-				} else {
-					cell.SetCellValue( value ) ;
-				}
+				cell.SetCellValue( (string)value ) ;
 			}
 		}
 

@@ -49,9 +49,9 @@ namespace SupportToolForm.Tests {
 			return result ;
 		}
 
-		private string PrintCredit( string fileID, string tags ) {
+		private string PrintCredit( string fileID, string tags, string loanType = "住宅ローン" ) {
 			string path = Path.Combine( _dir, fileID + ".printcredit" ) ;
-			File.WriteAllText( path, "<PrintCredit><LoanType>住宅ローン</LoanType><FileID>" + fileID + "</FileID>" + tags + "</PrintCredit>" ) ;
+			File.WriteAllText( path, "<PrintCredit><LoanType>" + loanType + "</LoanType><FileID>" + fileID + "</FileID>" + tags + "</PrintCredit>" ) ;
 			return path ;
 		}
 
@@ -74,11 +74,14 @@ namespace SupportToolForm.Tests {
 			Assert.Equal( 2, rows.Length ) ;
 			Assert.Equal( new[] { id.ToString(), "H-0001", "山田 太郎", "30000000" }, rows[0] ) ;
 			Assert.Equal( new[] { ( id + 1 ).ToString(), "H-0002", "花子", "1000" }, rows[1] ) ;
+			// カードローン, the last block on 定義
+			Assert.True( Excute( PrintCredit( "C-0001", "<Limit>500000</Limit>", "カードローン" ) ) ) ;
 		}
 
 		[Fact]
 		public void RefusedImportsLeaveTheWorkbookAsItWas() {
-			string file = PrintCredit( "H-0001", "" ) ;
+			// A FileID with leading zeros is stored as it is, so its second import is refused.
+			string file = PrintCredit( "0001", "" ) ;
 			Assert.True( Excute( file ) ) ;
 			byte[] before = File.ReadAllBytes( _book ) ;
 			string empty = Path.Combine( _dir, "empty.printcredit" ) ;
