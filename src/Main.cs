@@ -98,9 +98,8 @@ namespace SupportToolForm {
 				if ( string.IsNullOrEmpty(loanIDDefineVar) ) {
 					throw new ApplicationException( "FileIDの定義名を取得できませんでした。定義シートの確認をして下さい。\n" + templatePath ) ;
 				}
-				// ExistsFileID returns true when the ID is absent, so this branch is the new-file
-				// path; the inverted name is easy to misread as "duplicate found".
-				if (  ExistsFileID( loanIDVar, loanIDDefineVar, sheet) ) {
+				// NotExistsFileID returns true when the ID is absent: this branch is the new-file path.
+				if (  NotExistsFileID( loanIDVar, loanIDDefineVar, sheet) ) {
 					
 					// The row is written before Save, and Save throws IOException while the
 					// workbook is open elsewhere; that case is reported by the IOException handler
@@ -305,7 +304,7 @@ namespace SupportToolForm {
 		/// true  : ターゲットIDが存在しない場合
 		/// false : ターゲットIDが存在した場合
 		/// </returns>
-		private static bool ExistsFileID( string targetID, string targetDefineKey, IWorksheet sheet ) {
+		private static bool NotExistsFileID( string targetID, string targetDefineKey, IWorksheet sheet ) {
 			
 			string exeDefineVar ;
 
