@@ -306,8 +306,6 @@ namespace SupportToolForm {
 		/// </returns>
 		private static bool NotExistsFileID( string targetID, string targetDefineKey, IWorksheet sheet ) {
 			
-			string exeDefineVar ;
-
 			int row = 0 ;
 			int cell = 0 ;
 
@@ -319,9 +317,7 @@ namespace SupportToolForm {
 			// ターゲットフィード探索
 			while( sheet.Cells[row, cell].Text.Trim( ' ', '　' ).Length != 0 ) {
 				
-				exeDefineVar = sheet.Cells[row, cell].Text.Trim( ' ', '　' );
-				
-				if ( exeDefineVar == targetID ) {
+				if ( sheet.Cells[row, cell].Text.Trim( ' ', '　' ) == targetID ) {
 					// ID重複あり
 					return false ;
 				}
